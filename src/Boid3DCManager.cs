@@ -23,7 +23,7 @@ public class Boid3DCManager : MonoBehaviour
 	{
 		// Fibonacci sphere algorithm
 		int numViewDirections = BoidHelper.directions.Length;
-		float ratio = spawnCount / (float)numViewDirections;
+		float ratio = numViewDirections / (float)spawnCount;
 		for (int i = 0; i < spawnCount; i++)
 		{
 			// The modulo keeps j inside the 300 entry table.

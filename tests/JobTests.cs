@@ -90,6 +90,24 @@ public class JobTests
 	}
 
 	[Fact]
+	public void CollidersPathSpawnsOneBoidAFrameOnDistinctDirections()
+	{
+		Load(useCompute: false);
+		Run("spawn");
+		var directions = new HashSet<string>();
+		for (int i = 0; i < 10; i++)
+		{
+			Assert.Equal(i + 1, Program.Boids().Count);
+			Vector3 offset = Program.Boids().Last().transform.position - Scene.flock.transform.position;
+			Assert.Equal(Scene.manager.spawnRadius, offset.magnitude, 3);
+			directions.Add(offset.normalized.ToString());
+			Run("wait 1");
+		}
+		Assert.Equal(10, Program.Boids().Count);
+		Assert.Equal(10, directions.Count);
+	}
+
+	[Fact]
 	public void CloseBoidsPerceiveEachOtherKeepTheirSpeedAndScaleInToOne()
 	{
 		Load();
