@@ -58,6 +58,7 @@ public class BGMTrackDirecter : MonoBehaviour
 		// Re-queuing the playing source does nothing, so it never fades against itself.
 		if (source.Equals(activeAudio)) return;
 
+		if (fadeoutAudio != null) fadeoutAudio.Stop();
 		fadeoutAudio = activeAudio;
 		// The new source starts silent and only plays after the old one has faded out; Update then
 		// ramps it up.

@@ -73,6 +73,12 @@ public class JobTests
 		Assert.Same(Scene.theme, Scene.music.ActiveAudio);
 		Assert.True(Scene.theme.isPlaying);
 		Assert.True(Scene.theme.volume >= volume);
+
+		// A third track while the second still fades out: the second stops too.
+		Run("push", "wait 400", "pop");
+		Scene.music.Enqueue(new GameObject("Third").AddComponent<AudioSource>());
+		Run("wait 400");
+		Assert.False(Scene.secondTrack.isPlaying);
 	}
 
 	[Fact]
