@@ -69,17 +69,17 @@ public class Player : MonoBehaviour
         return moveDir;
     }
 
-    public void CursorLocknroll(bool visible)
+    public void CursorLocknroll(bool locked)
     {
         // Only locking is blocked while a menu is open or the component is disabled; unlocking
         // always goes through.
-        if ((GUIDirecter.OpenMenu || !enabled) && visible)
+        if ((GUIDirecter.OpenMenu || !enabled) && locked)
             return;
 
-        Cursor.lockState = visible ? CursorLockMode.Locked : CursorLockMode.None;
+        Cursor.lockState = locked ? CursorLockMode.Locked : CursorLockMode.None;
         print("Cursor " + Cursor.lockState.ToString());
-        // The parameter means locked, so the cursor is hidden exactly when it is locked.
-        Cursor.visible = !visible;
-        cursorLockState = visible;
+        // The cursor is hidden exactly when it is locked.
+        Cursor.visible = !locked;
+        cursorLockState = locked;
     }
 }
