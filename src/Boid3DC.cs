@@ -47,10 +47,10 @@ public class Boid3DC : MonoBehaviour
 		viewRadius = settings.perceptionRadius * settings.perceptionRadius; // **距離の比較を高速化するために二乗しておく。
 																			// percepionRadius は SphereCollider が吸収する。
 		this.GetComponent<SphereCollider>().radius = settings.perceptionRadius * 0.6f;
-		StartCoroutine(BigLight()); // とりあえず沸いて出る演出。
+		StartCoroutine(ScaleIn()); // とりあえず沸いて出る演出。
 	}
 
-	IEnumerator BigLight()
+	IEnumerator ScaleIn()
 	{
 		cachedTransform.localScale = Vector3.one * 0.01f;
 		// Doubling from 0.01 passes 1 after seven frames (1.28), so scale is snapped back to one.
