@@ -10,7 +10,7 @@ public static class BoidHelper
 
 	static BoidHelper()
 	{
-		directions = new Vector3[BoidHelper.numViewDirections];
+		directions = new Vector3[numViewDirections];
 
 		float goldenRatio = (1 + Mathf.Sqrt(5)) / 2;
 		float angleIncrement = Mathf.PI * 2 * goldenRatio;
